@@ -186,9 +186,9 @@ public class BossManager : GameBase
             if (UserData.Instance.coin > 9000000000000000000)
                 UserData.Instance.coin = 9000000000000000000;
 
-            // The stage advances only while it is below the row count of the boss table, so the
-            // last boss can be replayed.
-            if ((int)UserData.Instance.boss_stage < CSVData.GetListCount(CSVData.KEY.Boss))
+            // The stage advances up to one past the boss table's last row, where the boss menu
+            // shows the ending.
+            if ((int)UserData.Instance.boss_stage <= CSVData.GetListCount(CSVData.KEY.Boss))
             {
                 UserData.Instance.boss_stage++;
             }

@@ -559,3 +559,80 @@ public class StoreBase
     public int rate; //루비 증가량
     public int time; //보상 시간 증가량
 }
+
+public class CSVReader
+{
+    /// <summary>
+    /// Reads a csv TextAsset. The first line is the header; each row is keyed by its first cell
+    /// and maps the header names to the cell texts. Blank lines are skipped; cells are trimmed and
+    /// may be quoted ("a, b" and "" for a quote inside).
+    /// </summary>
+    public static Dictionary<string, Dictionary<string, object>> ReadForDictionary(string path)
+    {
+        Dictionary<string, Dictionary<string, object>> list = new Dictionary<string, Dictionary<string, object>>();
+
+        TextAsset data = Resources.Load<TextAsset>(path);
+        if (data == null)
+            return list;
+
+        List<string> header = null;
+        string[] lines = data.text.Split('\n');
+        for (int i = 0; i < lines.Length; i++)
+        {
+            if (lines[i].Trim().Length == 0)
+                continue;
+
+            List<string> cells = SplitLine(lines[i]);
+            if (header == null)
+            {
+                header = cells;
+                continue;
+            }
+
+            if (cells[0].Length == 0)
+                continue;
+
+            Dictionary<string, object> row = new Dictionary<string, object>();
+            for (int j = 0; j < header.Count; j++)
+            {
+                row[header[j]] = j < cells.Count ? cells[j] : string.Empty;
+            }
+            list[cells[0]] = row;
+        }
+
+        return list;
+    }
+
+    static List<string> SplitLine(string line)
+    {
+        List<string> cells = new List<string>();
+        System.Text.StringBuilder cell = new System.Text.StringBuilder();
+        bool quoted = false;
+
+        for (int i = 0; i < line.Length; i++)
+        {
+            char c = line[i];
+            if (quoted)
+            {
+                if (c != '"')
+                    cell.Append(c);
+                else if (i + 1 < line.Length && line[i + 1] == '"')
+                    cell.Append(line[++i]);
+                else
+                    quoted = false;
+            }
+            else if (c == '"')
+                quoted = true;
+            else if (c == ',')
+            {
+                cells.Add(cell.ToString().Trim());
+                cell.Length = 0;
+            }
+            else
+                cell.Append(c);
+        }
+        cells.Add(cell.ToString().Trim());
+
+        return cells;
+    }
+}

@@ -36,6 +36,7 @@ public class KiwiAOS_Admob : MonoBehaviour
 
     public void ShowInterstisialsBanner()
     {
+        GoogleMobileAd.ShowInterstitialAd();
     }
 
     void MakeBanner()
@@ -65,6 +66,7 @@ public class KiwiAOS_Admob : MonoBehaviour
 
     void ShowBanner()
     {
+        StartCoroutine(IE_CheckBanner());
     }
 
     IEnumerator IE_CheckBanner()

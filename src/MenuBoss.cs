@@ -72,7 +72,7 @@ public class MenuBoss : MonoBehaviour {
             // ShowUI animation event.
             if( UserData.Instance.boss_stage_old != UserData.Instance.boss_stage ){
 				UpdateBoss( UserData.Instance.boss_stage_old );
-				EventManager.Broadcast( LobbyManager.POPUP_LIST.BLANK );
+				EventManager.Broadcast<LobbyManager.POPUP_LIST>( LobbyManager.EVENT.POPUP_OPEN, LobbyManager.POPUP_LIST.BLANK );
 				bossUI.SetActive( false );
 				SetVisibleButton( false );
 				anim_new_boss.Play();

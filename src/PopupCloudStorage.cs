@@ -23,10 +23,6 @@ public class PopupCloudStorage : APopup {
 		// the save succeeded.
 		EventManager.AddListener<bool, string>(KiwiAOS_GooglePlay.EVENT.SaveGameResult, SaveGameResult);
 		EventManager.AddListener<bool, string>(KiwiIOS_GameCenter.EVENT.SaveGameResult, SaveGameResult);
-
-		// This runs after SetLastSave, so the dashes replace the stored lastSave until a save
-		// result arrives.
-		lb_lastSave.text = "----------------------";
     }	
 	
     public override void Open()
