@@ -102,7 +102,7 @@ public class Host
         UITexture texture = go.GetComponent<UITexture>();
         if (texture != null && texture.mainTexture != null) Console.WriteLine("texture " + path + " = " + texture.mainTexture.name);
         UISprite sprite = go.GetComponent<UISprite>();
-        if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) Console.WriteLine("sprite  " + path + " = " + sprite.spriteName);
+        if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName)) Console.WriteLine("sprite  " + path + " = " + sprite.spriteName + " at " + go.transform.position);
         UIEventListener listener = go.GetComponent<UIEventListener>();
         if (listener != null && (listener.onClick != null || listener.onPress != null)) buttons.Add(path);
         for (int i = 0; i < go.transform.childCount; i++) Show(go.transform.GetChild(i).gameObject, buttons);

@@ -41,6 +41,9 @@ public static class Scenes
         menuBoss.animEvent = menuBoss.anim_new_boss.gameObject.AddComponent<AnimationEventListener>();
         menuBoss.anim_new_boss.events.Add(new AnimationEvent { time = 1f, functionName = "OnAnimationEvent", stringParameter = "ChangeBoss" });
         menuBoss.anim_new_boss.events.Add(new AnimationEvent { time = 2f, functionName = "OnAnimationEvent", stringParameter = "ShowUI" });
+        // The battle button belongs to the boss on show, so the ending hides it.
+        menuBoss.goBoss = Child(menuBoss.transform, "goBoss");
+        menuBoss.btn_battle = Child(menuBoss.goBoss.transform, "btn_battle");
         Fill(menuBoss, 1);
         lobby.menuBoss = menuBoss;
         Fill(lobby, 0);
@@ -85,7 +88,15 @@ public static class Scenes
     {
         T items = Add<T>(parent.transform, "itemManager", false);
         items.pool = Add<PoolManager>(items.transform, "pool", false);
-        Fill(Prefab<GameItem>(items.pool), 0);
+        GameItem item = Prefab<GameItem>(items.pool);
+        Fill(item, 0);
+        // Each kind shows as a sprite named after it: normal, critical, sleep, poison, gem, posion.
+        foreach (GameObject icon in new[] { item.goNormal, item.goCritical, item.goSleep, item.goPoison, item.goGem, item.goPosion })
+        {
+            UISprite sprite = icon.AddComponent<UISprite>();
+            sprite.spriteName = icon.name.Substring(2).ToLowerInvariant();
+            item.iconList.Add(sprite);
+        }
         Fill(items, 0);
         return items;
     }
@@ -94,9 +105,8 @@ public static class Scenes
     {
         GemEffect gem = Root<GemEffect>(false);
         gem.pool = Add<PoolManager>(gem.transform, "pool", false);
-        gem.pool.prefab = new GameObject("Gem");
+        gem.pool.prefab = Child(gem.pool.transform, "Gem");
         gem.pool.prefab.SetActive(false);
-        gem.pool.prefab.transform.SetParent(gem.pool.transform, false);
         return gem;
     }
 
@@ -123,10 +133,16 @@ public static class Scenes
         return (T)AddChild(parent, name, typeof(T), fill, 0);
     }
 
-    static Component AddChild(Transform parent, string name, Type type, bool fill, int depth)
+    static GameObject Child(Transform parent, string name)
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent, false);
+        return go;
+    }
+
+    static Component AddChild(Transform parent, string name, Type type, bool fill, int depth)
+    {
+        GameObject go = Child(parent, name);
         Component component = go.AddComponent(type);
         if (fill) Fill(component, depth + 1);
         if (component is APopup) go.SetActive(false);
@@ -140,11 +156,7 @@ public static class Scenes
         {
             if (f.GetValue(component) is UnityEngine.Object value && value != null) continue;
             if (f.FieldType == typeof(GameObject))
-            {
-                GameObject go = new GameObject(f.Name);
-                go.transform.SetParent(component.transform, false);
-                f.SetValue(component, go);
-            }
+                f.SetValue(component, Child(component.transform, f.Name));
             else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.FieldType != typeof(Transform))
                 f.SetValue(component, AddChild(component.transform, f.Name, f.FieldType, true, depth));
         }
