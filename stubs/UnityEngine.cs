@@ -200,7 +200,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public Transform Find(string n) { return children.FirstOrDefault(c => c.gameObject.name == n); }
     }
 
     public struct Vector3
@@ -216,8 +215,6 @@ namespace UnityEngine
         public static Vector3 operator *(float f, Vector3 a) { return a * f; }
         public static Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x / f, a.y / f, a.z / f); }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) { return a + (b - a) * t; }
         public override string ToString() { return string.Format("({0:0.#}, {1:0.#}, {2:0.#})", x, y, z); }
     }
 
@@ -229,7 +226,6 @@ namespace UnityEngine
         public static Color white { get { return new Color(1, 1, 1); } }
         public static Color black { get { return new Color(0, 0, 0); } }
         public static Color cyan { get { return new Color(0, 1, 1); } }
-        public static Color clear { get { return new Color(0, 0, 0, 0); } }
         public static Color Lerp(Color x, Color y, float t)
         {
             t = Mathf.Clamp01(t);
@@ -243,19 +239,12 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
-        public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
-        public static int Max(int a, int b) { return a > b ? a : b; }
-        public static float Abs(float v) { return Math.Abs(v); }
         public static float Sin(float v) { return (float)Math.Sin(v); }
         public static float Cos(float v) { return (float)Math.Cos(v); }
-        public static float Pow(float v, float p) { return (float)Math.Pow(v, p); }
-        public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
         public static int RoundToInt(float v) { return (int)Math.Round(v); }
-        public static int FloorToInt(float v) { return (int)Math.Floor(v); }
     }
 
     public static class Random
@@ -264,28 +253,20 @@ namespace UnityEngine
         public static void InitState(int seed) { random = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)random.NextDouble() * (max - min); }
-        public static float value { get { return (float)random.NextDouble(); } }
     }
 
     public static class Time
     {
-        public static float time, deltaTime, unscaledDeltaTime, unscaledTime;
+        public static float time, deltaTime, unscaledDeltaTime;
         public static int frameCount;
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None, Escape, Return, Space }
+    public enum KeyCode { None, Escape }
 
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) { return Engine.keysDown.Contains(key); }
-    }
-
-    public static class Debug
-    {
-        public static void Log(object message) { }
-        public static void LogWarning(object message) { }
-        public static void LogError(object message) { Console.Error.WriteLine("[error] " + message); }
     }
 
     public class TextAsset : Object
@@ -329,10 +310,10 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public bool loop, mute;
+        public bool loop;
         public bool isPlaying { get; private set; }
 
-        bool audible { get { return volume > 0 && !mute; } }
+        bool audible { get { return volume > 0; } }
 
         public void Play()
         {
@@ -367,7 +348,6 @@ namespace UnityEngine
         int next;
 
         public bool isPlaying { get; private set; }
-        public float length { get { return events.Count == 0 ? 0 : events.Max(e => e.time); } }
 
         public bool Play()
         {
@@ -445,15 +425,9 @@ namespace UnityEngine
 
         static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
-        public static void SetInt(string key, int value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static int GetInt(string key, int defaultValue = 0) { int v; return int.TryParse(Get(key), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { float v; return float.TryParse(Get(key), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Get(key) ?? defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
 
         public static void Save()
         {
@@ -517,7 +491,6 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.unscaledDeltaTime = FrameSeconds;
-            Time.unscaledTime += FrameSeconds;
             Time.deltaTime = FrameSeconds * Time.timeScale;
             Time.time += Time.deltaTime;
             keysDown = keysPending;
