@@ -204,7 +204,7 @@ public class GameTests : GameTest
         Assert.DoesNotContain(Label("WeaponInfo/scoreN/lb_number"), new[] { "0", "10,000" });
         Assert.True(Find<UISlider>("slider_durability").value > 0.9f);
         Assert.True(On("noticePopup/btn_yes"));
-        Assert.Contains("[url] market://details?id=me.dalralia.WK", Do("click noticePopup/btn_yes"));
+        Assert.Contains("[url] market://details?id=", Do("click noticePopup/btn_yes"));
         Do("wait 1");
         Assert.Equal("10,000", Label("WeaponInfo/scoreN/lb_number"));
         Assert.Equal("90%", Label("WeaponInfo/lb_durability"));

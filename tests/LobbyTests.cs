@@ -22,7 +22,6 @@ public class LobbyTests : GameTest
         Assert.True(Active("popupRecovery"));
         Do("click popupRecovery/btn_close", "wait 1.2");
         Assert.True(Active("btn_repair"));
-        System.Console.Error.WriteLine("XX " + Label("menuLobby/lb_repairTime") + " " + (float)UserData.Instance.repairTime);
         Do("click btn_repair");
         Assert.True(Active("popupRepair"));
         Do("click popupRepair/btn_close", "wait 62");
