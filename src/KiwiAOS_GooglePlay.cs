@@ -275,8 +275,7 @@ public class KiwiAOS_GooglePlay : MonoBehaviour
         // The timestamp serves as the snapshot description and is also passed on in the save
         // result.
         save_description = System.DateTime.Now.ToString ("MM/dd/yyyy H:mm:ss");
-        // These handlers are added on every save; only a conflict removes them, so repeat saves
-        // can stack them.
+        // These handlers are added on every save and removed by its result or its conflict.
         GooglePlaySavedGamesManager.ActionGameSaveResult += ActionGameSaveResult;
 
         GooglePlaySavedGamesManager.ActionConflict += ActionConflict;
@@ -285,6 +284,8 @@ public class KiwiAOS_GooglePlay : MonoBehaviour
 
     void ActionGameSaveResult(GP_SpanshotLoadResult result)
     {
+        GooglePlaySavedGamesManager.ActionGameSaveResult -= ActionGameSaveResult;
+        GooglePlaySavedGamesManager.ActionConflict -= ActionConflict;
         EventManager.Broadcast<bool, string>(EVENT.SaveGameResult, result.IsSucceeded, save_description);
     }
 
