@@ -564,8 +564,7 @@ public class CSVReader
 {
     /// <summary>
     /// Reads a csv TextAsset. The first line is the header; each row is keyed by its first cell
-    /// and maps the header names to the cell texts. Blank lines are skipped; cells are trimmed and
-    /// may be quoted ("a, b" and "" for a quote inside).
+    /// and maps the header names to the cell texts. Blank lines are skipped; cells are trimmed.
     /// </summary>
     public static Dictionary<string, Dictionary<string, object>> ReadForDictionary(string path)
     {
@@ -606,33 +605,8 @@ public class CSVReader
     static List<string> SplitLine(string line)
     {
         List<string> cells = new List<string>();
-        System.Text.StringBuilder cell = new System.Text.StringBuilder();
-        bool quoted = false;
-
-        for (int i = 0; i < line.Length; i++)
-        {
-            char c = line[i];
-            if (quoted)
-            {
-                if (c != '"')
-                    cell.Append(c);
-                else if (i + 1 < line.Length && line[i + 1] == '"')
-                    cell.Append(line[++i]);
-                else
-                    quoted = false;
-            }
-            else if (c == '"')
-                quoted = true;
-            else if (c == ',')
-            {
-                cells.Add(cell.ToString().Trim());
-                cell.Length = 0;
-            }
-            else
-                cell.Append(c);
-        }
-        cells.Add(cell.ToString().Trim());
-
+        foreach (string cell in line.Split(','))
+            cells.Add(cell.Trim());
         return cells;
     }
 }

@@ -149,11 +149,6 @@ public static class Defines
         return value.ToString("#,0", CultureInfo.InvariantCulture);
     }
 
-    public static string ReplacePrice(int value)
-    {
-        return ReplacePrice((long)value);
-    }
-
     /// <summary>
     /// hex is RRGGBB, e.g. "FFA300".
     /// </summary>

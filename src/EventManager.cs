@@ -14,11 +14,6 @@ public static class EventManager
     public static void AddListener<T1, T2>(Enum key, Action<T1, T2> listener) { Add(key, listener); }
     public static void AddListener<T1, T2, T3>(Enum key, Action<T1, T2, T3> listener) { Add(key, listener); }
 
-    public static void RemoveListener(Enum key, Action listener) { Remove(key, listener); }
-    public static void RemoveListener<T>(Enum key, Action<T> listener) { Remove(key, listener); }
-    public static void RemoveListener<T1, T2>(Enum key, Action<T1, T2> listener) { Remove(key, listener); }
-    public static void RemoveListener<T1, T2, T3>(Enum key, Action<T1, T2, T3> listener) { Remove(key, listener); }
-
     public static void Broadcast(Enum key)
     {
         foreach (Delegate d in GetListeners(key))
@@ -70,13 +65,6 @@ public static class EventManager
         // double its calls.
         if (!list.Contains(listener))
             list.Add(listener);
-    }
-
-    static void Remove(Enum key, Delegate listener)
-    {
-        List<Delegate> list;
-        if (key != null && listeners.TryGetValue(key, out list))
-            list.Remove(listener);
     }
 
     /// <summary>

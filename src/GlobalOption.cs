@@ -44,14 +44,12 @@ public class GlobalOption
     Language language = Language.English;
 
     /// <summary>
-    /// The saved choice is applied on creation; English when nothing was chosen yet.
+    /// The saved choice; English when nothing was chosen yet. KiwiManager applies it on start.
     /// </summary>
     GlobalOption()
     {
-        if (!System.Enum.TryParse(PlayerPrefs.GetString(KEY_LANGUAGE), out language) || !System.Enum.IsDefined(typeof(Language), language))
+        if (!System.Enum.TryParse(PlayerPrefs.GetString(KEY_LANGUAGE), out language))
             language = Language.English;
-
-        Localization.language = language.ToString();
     }
 
     public Language selectLanguage

@@ -106,19 +106,9 @@ public class PopupUpgradeEquipment : APopup {
 		EventManager.Broadcast(MenuEquipment.EVENT.UPDATE_EQUIPMENT);
 		EventManager.Broadcast(WeaponInfo.EVENT.UPDATE_WEAPON);
 
-		if (kind == Defines.EQUIP_KIND.WEAPON)
-		{
-			if (level >= 20)
-				EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_20);
-			if (level >= 40)
-				EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_40);
-			if (level >= 60)
-				EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_60);
-			if (level >= 80)
-				EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_80);
-			if (level >= 100)
-				EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_100);
-		}
+		// UPGRADE_20 to UPGRADE_100 follow each other in ACHIEVEMENT_KIND, one per 20 weapon levels.
+		for (int i = 0; kind == Defines.EQUIP_KIND.WEAPON && i < 5 && level >= (i + 1) * 20; i++)
+			EventManager.Broadcast<KiwiCommon.ACHIEVEMENT_KIND>(KiwiCommon.EVENT.UpdateAchievements, KiwiCommon.ACHIEVEMENT_KIND.UPGRADE_20 + i);
 
 		PopupUgradeEquipmentResult.SetResult(success, level);
 		EventManager.Broadcast<LobbyManager.POPUP_LIST>(LobbyManager.EVENT.POPUP_OPEN, LobbyManager.POPUP_LIST.UPGRADE_EQUIPMENT_RESULT);

@@ -40,9 +40,7 @@ namespace UnityEngine
             root.gameObject.keep = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Clone(original, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Engine.Clone(original, parent); }
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null); }
     }
 
     public sealed class GameObject : Object
@@ -54,7 +52,6 @@ namespace UnityEngine
         public Transform transform { get; private set; }
         public GameObject gameObject { get { return this; } }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -75,18 +72,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed); }
-
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null) return own;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default(T);
-        }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -111,26 +96,14 @@ namespace UnityEngine
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
     {
-        bool _enabled = true;
         internal bool awoken, started;
 
-        public bool enabled
-        {
-            get { return _enabled; }
-            set
-            {
-                if (_enabled == value) return;
-                _enabled = value;
-                if (awoken && gameObject.activeInHierarchy) Engine.Call(this, value ? "OnEnable" : "OnDisable", null);
-            }
-        }
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
+        public bool enabled = true;
+        public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -170,7 +143,6 @@ namespace UnityEngine
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
 
-        public void SetParent(Transform value) { SetParent(value, true); }
         public void SetParent(Transform value, bool worldPositionStays)
         {
             Vector3 world = position;
@@ -285,8 +257,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        static readonly string[] textExtensions = { ".csv", ".txt", ".json", ".bytes" };
-
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
@@ -294,10 +264,9 @@ namespace UnityEngine
         {
             if (type == typeof(TextAsset) || type == typeof(Object))
             {
-                string root = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-                foreach (string ext in textExtensions)
-                    if (File.Exists(root + ext))
-                        return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(root + ext) };
+                string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".csv");
+                if (File.Exists(file))
+                    return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
                 if (type == typeof(TextAsset)) return null;
             }
             // Missing art and sound: a blank placeholder named by its path.
