@@ -46,7 +46,7 @@ public class EquipmentTests : GameTest
     }
 
     [Fact]
-    public void NewBossAnimationLocksTheLobbyUntilShowUIAndEndingFollowsTheLastBoss()
+    public void NewBossAnimationLocksTheLobbyUntilShowUI()
     {
         Lobby(100);
         U.boss_stage = 2;
@@ -67,12 +67,6 @@ public class EquipmentTests : GameTest
         Assert.Equal(2, (int)U.boss_stage_old);
         Do("key escape");
         Assert.True(Active("menuLobby"));
-
-        U.boss_stage = CSVData.GetListCount(CSVData.KEY.Boss) + 1;
-        Do("click btn_boss");
-        Assert.Equal("END", Label("menuBoss/lb_stage"));
-        Assert.True(Active("goEnding"));
-        Assert.False(Active("goBoss") || Active("popupBlank"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -103,6 +97,7 @@ public class EquipmentTests : GameTest
         Do("wait 1.1", "click popupBossWin/btn_close", "wait 0.5");
         Assert.Equal("END", Label("menuBoss/lb_stage"));
         Assert.True(Active("goEnding"));
+        Assert.False(Active("goBoss") || Active("popupBlank"));
     }
 
     [Fact]
