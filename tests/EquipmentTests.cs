@@ -4,8 +4,6 @@ using Xunit;
 
 public class EquipmentTests : GameTest
 {
-    static UserData U { get { return UserData.Instance; } }
-    static bool Active(string path) { return Engine.Objects.Any(o => o.activeInHierarchy && ("/" + Engine.Path(o)).EndsWith("/" + path)); }
     static string Scene { get { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; } }
     static string Ach(string kind) { return "[play-games] achievement YOUR_ACHIEVEMENT_" + kind + "_ID"; }
 
@@ -17,16 +15,10 @@ public class EquipmentTests : GameTest
         U.bestscore = 1;
     }
 
-    string Hit()
-    {
-        bool left = Find<GameItemManagerBase>().GetSuccessControl() == GameController.CONTROL.LEFT;
-        return Do(left ? "press btn_left" : "press btn_right");
-    }
-
     string HitUntil(System.Func<string, bool> done)
     {
         string all = "";
-        for (int i = 0; i < 30 && !done(all); i++) all += Hit();
+        for (int i = 0; i < 30 && !done(all); i++) all += Pick();
         return all;
     }
 
@@ -107,7 +99,7 @@ public class EquipmentTests : GameTest
         U.boss_stage = U.boss_stage_old = 5;
         Do("click btn_boss", "click btn_battle", "wait 0.5");
         Assert.Equal("100 / 100", Label("bossWeaponUI/lb_hp"));
-        Hit();
+        Pick();
         string hp = Label("bossUI/lb_hp");
         Assert.Contains("[sfx] Sound/BossFail", Do("wait 3"));
         Assert.Equal("0 / 100", Label("bossWeaponUI/lb_hp"));
@@ -122,7 +114,7 @@ public class EquipmentTests : GameTest
         Lobby(100);
         U.boots = 3;
         Do("click btn_boss", "click btn_battle", "wait 0.5");
-        Hit();
+        Pick();
         Do("wait 1.1");
         Assert.Equal("95 / 100", Label("bossWeaponUI/lb_hp"));
         Assert.Contains("[sfx] Sound/ItemPosion", HitUntil(s => s.Contains("ItemPosion")));

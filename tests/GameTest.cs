@@ -91,6 +91,21 @@ public abstract class GameTest : IDisposable
             .Select(o => o.GetComponent<T>()).FirstOrDefault(c => c != null);
     }
 
+    /// <summary>Presses the lane of the good item (or of the bad one).</summary>
+    protected string Pick(bool good = true)
+    {
+        bool left = Find<GameItemManagerBase>().GetSuccessControl() == GameController.CONTROL.LEFT;
+        return Do(left == good ? "press btn_left" : "press btn_right");
+    }
+
+    protected static UserData U { get { return UserData.Instance; } }
+
+    /// <summary>Whether an active object's path ends with PATH, as the host's click finds it.</summary>
+    protected static bool Active(string path)
+    {
+        return Engine.Objects.Any(o => o.activeInHierarchy && ("/" + Engine.Path(o)).EndsWith("/" + path));
+    }
+
     protected static string Label(string path)
     {
         GameObject go = Engine.Objects.Single(o => o.activeInHierarchy && (Engine.Path(o) == path || Engine.Path(o).EndsWith("/" + path)));

@@ -4,25 +4,13 @@ using Xunit;
 
 public class GameTests : GameTest
 {
-    static UserData U { get { return UserData.Instance; } }
     static GameTopUI Top { get { return Find<GameTopUI>(); } }
-
-    string Pick(bool good = true)
-    {
-        bool left = Find<GameItemManager>().GetSuccessControl() == GameController.CONTROL.LEFT;
-        return Do(left == good ? "press btn_left" : "press btn_right");
-    }
 
     string Game(int picks)
     {
         Do("click btn_play", "wait 1");
         for (int i = 0; i < picks; i++) Pick();
         return Do("wait 7", "click popupResult/btn_close", "wait 0.1");
-    }
-
-    static bool On(string path)
-    {
-        return Engine.Objects.Any(o => o.activeInHierarchy && Engine.Path(o).EndsWith(path));
     }
 
     static ItemSeed.TYPE[] Items()
@@ -50,7 +38,7 @@ public class GameTests : GameTest
         Pick();
         Assert.Equal(8L, (long)Top.score);
         Assert.Contains("[sfx] Sound/ItemFail", Do("wait 7"));
-        Assert.True(On("popupResult/goTimeOut"));
+        Assert.True(Active("popupResult/goTimeOut"));
         Assert.Equal("8", Label("popupResult/scoreN/lb_number"));
         Assert.Equal("8", Label("popupResult/coinN/lb_number"));
         Do("click popupResult/btn_close", "wait 1");
@@ -86,8 +74,8 @@ public class GameTests : GameTest
         Assert.Equal(100L, (long)U.bestscore);
         Assert.Equal(0, (int)U.durability);
         Assert.InRange((float)U.repairTime, 118f, 120f);
-        Assert.True(On("menuLobby/btn_repair"));
-        Assert.False(On("menuLobby/btn_play"));
+        Assert.True(Active("menuLobby/btn_repair"));
+        Assert.False(Active("menuLobby/btn_play"));
     }
 
     [Fact]
@@ -132,12 +120,12 @@ public class GameTests : GameTest
         Pick();
         Assert.Equal(0L, (long)Top.score);
         Do("wait 1.1");
-        Assert.True(On("popupResult/goPoison"));
-        Assert.False(On("popupResult/goTimeOut"));
+        Assert.True(Active("popupResult/goPoison"));
+        Assert.False(Active("popupResult/goTimeOut"));
         Do("click popupResult/btn_close", "wait 1");
-        Assert.True(On("menuLobby/btn_recovery"));
-        Assert.False(On("menuLobby/btn_repair"));
-        Assert.False(On("menuLobby/btn_play"));
+        Assert.True(Active("menuLobby/btn_recovery"));
+        Assert.False(Active("menuLobby/btn_repair"));
+        Assert.False(Active("menuLobby/btn_play"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -146,7 +134,7 @@ public class GameTests : GameTest
     {
         StartToLobby();
         Do("click btn_play", "wait 1");
-        Assert.True(On("popupGuide"));
+        Assert.True(Active("popupGuide"));
         Do("click popupGuide/btn_close");
         Pick();
         Pick(false);
@@ -162,7 +150,7 @@ public class GameTests : GameTest
         Do("click btn_pause", "click popupPause/btn_quit");
         Assert.False(GameBase.isPlaying);
         Do("wait 1.1");
-        Assert.True(On("popupResult/goGameOver"));
+        Assert.True(Active("popupResult/goGameOver"));
         Assert.Empty(Engine.Errors);
     }
 
@@ -172,21 +160,21 @@ public class GameTests : GameTest
         StartToLobby();
         U.bestscore = 5;
         Do("click btn_play", "wait 1");
-        Assert.False(On("popupGuide"));
+        Assert.False(Active("popupGuide"));
         Do("click btn_guide");
-        Assert.True(On("popupGuide"));
+        Assert.True(Active("popupGuide"));
         Do("key escape");
-        Assert.False(On("popupGuide"));
+        Assert.False(Active("popupGuide"));
         Pick();
         Do("click btn_pause", "key escape");
-        Assert.False(On("popupPause"));
+        Assert.False(Active("popupPause"));
         Assert.Equal(1f, Time.timeScale);
         Do("pause", "wait 1", "resume");
         Pick();
         Assert.Equal(2, Top.hitCount);
         Assert.True(GameBase.isPlaying);
         Do("wait 7", "click btn_pause");
-        Assert.False(On("popupPause"));
+        Assert.False(Active("popupPause"));
         Assert.Equal(1f, Time.timeScale);
         Assert.Empty(Engine.Errors);
     }
@@ -203,7 +191,7 @@ public class GameTests : GameTest
         Assert.Contains("[sfx] Sound/BestScore", s);
         Assert.DoesNotContain(Label("WeaponInfo/scoreN/lb_number"), new[] { "0", "10,000" });
         Assert.True(Find<UISlider>("slider_durability").value > 0.9f);
-        Assert.True(On("noticePopup/btn_yes"));
+        Assert.True(Active("noticePopup/btn_yes"));
         Assert.Contains("[url] market://details?id=", Do("click noticePopup/btn_yes"));
         Do("wait 1");
         Assert.Equal("10,000", Label("WeaponInfo/scoreN/lb_number"));
@@ -219,7 +207,7 @@ public class GameTests : GameTest
         U.power = 100;
         U.helmet = 0;
         Assert.Contains("BestScore", Game(1));
-        Assert.False(On("noticePopup"));
+        Assert.False(Active("noticePopup"));
         U.power = 100;
         Assert.DoesNotContain("BestScore", Game(1));
         U.power = 1000;
@@ -227,6 +215,6 @@ public class GameTests : GameTest
         Assert.DoesNotContain("[url]", Do("click noticePopup/btn_no"));
         U.power = 1000;
         Assert.Contains("BestScore", Game(2));
-        Assert.False(On("noticePopup"));
+        Assert.False(Active("noticePopup"));
     }
 }

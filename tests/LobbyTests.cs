@@ -3,8 +3,6 @@ using Xunit;
 
 public class LobbyTests : GameTest
 {
-    static bool Active(string name) { return Find<Transform>(name) != null; }
-
     static void SaveState(System.Action<UserData> set)
     {
         set(UserData.Instance);

@@ -4,8 +4,6 @@ using Xunit;
 
 public class ServiceTests : GameTest
 {
-    static UserData U { get { return UserData.Instance; } }
-    static bool Active(string path) { return Engine.Objects.Any(o => o.activeInHierarchy && ("/" + Engine.Path(o)).EndsWith("/" + path)); }
     static AndroidInAppPurchaseManager Billing { get { return AndroidInAppPurchaseManager.Instance; } }
     static GP_Snapshot Cloud { get { return GooglePlaySavedGamesManager.Instance.Snapshots["SaveSlot"]; } }
 
@@ -18,8 +16,7 @@ public class ServiceTests : GameTest
     string Game()
     {
         Do("click btn_play", "wait 1");
-        bool left = Find<GameItemManager>().GetSuccessControl() == GameController.CONTROL.LEFT;
-        Do(left ? "press btn_left" : "press btn_right");
+        Pick();
         return Do("wait 7", "click popupResult/btn_close", "wait 1");
     }
 
