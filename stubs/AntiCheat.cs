@@ -12,7 +12,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		internal static long Long() { return System.Random.Shared.NextInt64(1, long.MaxValue); }
 	}
 
-	public struct ObscuredInt : IEquatable<ObscuredInt>
+	public struct ObscuredInt : IEquatable<ObscuredInt>, IFormattable
 	{
 		int key, hidden;
 		ObscuredInt(int value) { key = ObscuredKey.Int(); hidden = value ^ key; }
@@ -24,6 +24,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 		public override bool Equals(object obj) { return obj is ObscuredInt o && Equals(o); }
 		public override int GetHashCode() { return ((int)this).GetHashCode(); }
 		public override string ToString() { return ((int)this).ToString(); }
+		public string ToString(string format, IFormatProvider provider) { return ((int)this).ToString(format, provider); }
 	}
 
 	public struct ObscuredLong : IEquatable<ObscuredLong>

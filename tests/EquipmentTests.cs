@@ -68,6 +68,7 @@ public class EquipmentTests : GameTest
         Lobby(3000, 7);
         Do("click btn_boss", "click btn_battle", "wait 0.5");
         Assert.Equal("SceneBoss", Scene);
+        Assert.Equal("Image/Boss/enemy_001", Find<UITexture>("tex_boss").mainTexture.name);
         HitUntil(s => U.boss_stage == 2);
         Assert.Equal(5007L, (long)U.coin);
         Assert.Contains("[sfx] Sound/BossClear", Do("wait 1.1"));
