@@ -269,6 +269,8 @@ public class BossManager : GameBase
         if (popupBase == null)
             return;
 
+        OpenPopupList.Remove(popupBase);
+
         //BACK으로 종료를 막음
         Defines.backspacePopup = true;
 
@@ -278,8 +280,8 @@ public class BossManager : GameBase
 
 
         // A popup that is not overlapping closes every open popup that is neither overlapping nor
-        // locked. The new popup is added to the list only afterwards, so it is never closed by its
-        // own call.
+        // locked and takes it off the list. The new popup is taken off first and added only
+        // afterwards, so it is never closed by its own call.
         if (!popupBase.isOverlap)
         {
             List<APopup> list = OpenPopupList.FindAll(x => x.isOverlap == false && x.isLock == false);
@@ -288,6 +290,7 @@ public class BossManager : GameBase
                 for (int i = 0; i < list.Count; i++)
                 {
                     list[i].Close();
+                    OpenPopupList.Remove(list[i]);
                 }
             }
         }

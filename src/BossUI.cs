@@ -108,12 +108,12 @@ public class BossUI : MonoBehaviour
         scoreN.transform.DOComplete();
         scoreN.transform.DOPunchScale(VectorUtil.scale2D(1.0f), 0.2f, 1, 1.0f);
 
-        // The level changes only when hitCount equals one of these values exactly. It reads the
-        // count from before the current hit.
-        if (hitCount == 20) level = 2;
-        else if (hitCount == 40) level = 3;
-        else if (hitCount == 60) level = 4;
-        else if (hitCount == 80) level = 5;
+        // The level follows the range that hitCount is in, so a critical's two hits can't skip a
+        // step. It reads the count from before the current hit.
+        if (hitCount >= 20 && hitCount < 40) level = 2;
+        else if (hitCount >= 40 && hitCount < 60) level = 3;
+        else if (hitCount >= 60 && hitCount < 80) level = 4;
+        else if (hitCount >= 80) level = 5;
 
         // Speed is the number of hits in the last second times this hit's power. With three recent
         // hits at power 50, speed is 150.

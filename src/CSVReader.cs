@@ -98,13 +98,14 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return item;
         }
 
         if (dic != null)
         {
             item.ID = ID;
-            // Throws when the ID has no row, and also when the row has no "Price" column; the
-            // column names must match the CSV header exactly.
+            // Throws when the row has no "Price" column; the column names must match the CSV
+            // header exactly.
             item.price = ObjectToInt(dic[key_id]["Price"]);
             item.rate = ObjectToInt(dic[key_id]["Rate"]);
         }
@@ -125,6 +126,7 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return boss_data;
         }
 
         if (dic != null)
@@ -156,6 +158,7 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return item;
         }
 
         if (dic != null)
@@ -182,6 +185,7 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return chance_data;
         }
 
         if (dic != null)
@@ -208,6 +212,7 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return chance_data;
         }
 
         if (dic != null)
@@ -232,6 +237,7 @@ public class CSVData : MonoBehaviour
 
         if (!dic.ContainsKey(key_id))
         {
+            return chance_data;
         }
 
         if (dic != null)
@@ -246,8 +252,7 @@ public class CSVData : MonoBehaviour
     private static int ObjectToInt(object obj)
     {
         int result = 0;
-        // The parse uses the current culture, so a decimal written as "1.5" can fail to parse
-        // where the comma is the decimal mark. ToString on a null cell throws.
+        // ToString on a null cell throws.
         int.TryParse(obj.ToString(), out result);
 
         // A zero from the integer parse may mean the text was a decimal such as "12.5", so it is
@@ -255,7 +260,7 @@ public class CSVData : MonoBehaviour
         if (result == 0)
         {
             float f = 0;
-            if (float.TryParse(obj.ToString(), out f))
+            if (float.TryParse(obj.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f))
             {
                 // The cast drops the fraction, so "-3.9" becomes -3.
                 result = (int)f;
@@ -268,8 +273,9 @@ public class CSVData : MonoBehaviour
     private static float ObjectToFloat(object obj)
     {
         float result = 0f;
-        // Text that does not parse gives 0 and raises no error.
-        float.TryParse(obj.ToString(), out result);
+        // The tables write decimals with a dot whatever the device's culture. Text that does not
+        // parse gives 0 and raises no error.
+        float.TryParse(obj.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result);
 
         return result;
     }

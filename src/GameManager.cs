@@ -258,11 +258,12 @@ public class GameManager : GameBase
         // Unknown kinds still play the click sound but open nothing.
         if (p == null)
             return;
+        OpenPopupList.Remove(p);
         Defines.backspacePopup = true;
         p.Open();
         UserData.Instance.SetVolumeMusic(0.7f);
-        // A non-overlapping popup closes every open popup that is neither overlapping nor locked.
-        // It is then added to OpenPopupList.
+        // A non-overlapping popup closes every open popup that is neither overlapping nor locked
+        // and takes it off the list. It is then added to OpenPopupList.
         if (p.isOverlap == false)
         {
             List<APopup> openPopups = OpenPopupList.FindAll((APopup) =>
@@ -274,6 +275,7 @@ public class GameManager : GameBase
                 for (int i = 0; i < openPopups.Count; ++i)
                 {
                     openPopups[i].Close();
+                    OpenPopupList.Remove(openPopups[i]);
                 }
             }
         }

@@ -94,41 +94,41 @@ public class GameTopUI : MonoBehaviour
         scoreN.transform.DOComplete();
         scoreN.transform.DOPunchScale(VectorUtil.scale2D(1), 0.2f, 1, 1);
 
-        // The level changes only when hitCount equals a threshold exactly. A CRITICAL adds two
-        // hits, so going from 49 to 51 never sets level 2.
-        if (hitCount == 50)
+        // The level follows the range that hitCount is in, so a CRITICAL that adds two hits and
+        // goes from 49 to 51 still sets level 2.
+        if (hitCount >= 50 && hitCount < 100)
         {
             level = 2;
         }
-        else if (hitCount == 100)
+        else if (hitCount >= 100 && hitCount < 200)
         {
             level = 3;
         }
-        else if (hitCount == 200)
+        else if (hitCount >= 200 && hitCount < 300)
         {
             level = 4;
         }
-        else if (hitCount == 300)
+        else if (hitCount >= 300 && hitCount < 400)
         {
             level = 5;
         }
-        else if (hitCount == 400)
+        else if (hitCount >= 400 && hitCount < 500)
         {
             level = 6;
         }
-        else if (hitCount == 500)
+        else if (hitCount >= 500 && hitCount < 600)
         {
             level = 7;
         }
-        else if (hitCount == 600)
+        else if (hitCount >= 600 && hitCount < 700)
         {
             level = 8;
         }
-        else if (hitCount == 700)
+        else if (hitCount >= 700 && hitCount < 1000)
         {
             level = 9;
         }
-        else if (hitCount == 1000)
+        else if (hitCount >= 1000)
         {
             level = 10;
         }

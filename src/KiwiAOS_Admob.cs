@@ -49,11 +49,13 @@ public class KiwiAOS_Admob : MonoBehaviour
     void RemoveBanner()
     {
         if (banner != null) GoogleMobileAd.DestroyBanner(banner.id);
+        banner = null;
     }
 
     void RefreshBanner()
     {
-        // The first refresh creates the banner; later ones reload the existing banner.
+        // A refresh with no banner (the first one, or one after RemoveBanner) creates it; later ones
+        // reload the existing banner.
         if (banner != null)
         {
             banner.Refresh();

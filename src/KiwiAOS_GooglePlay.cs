@@ -179,8 +179,10 @@ public class KiwiAOS_GooglePlay : MonoBehaviour
             
         } else {
 
-            // A failed login clears the user ID so no stale account stays in use.
+            // A failed login clears the user ID so no stale account stays in use, and drops the
+            // action that was waiting for it so a later login doesn't run it.
             UserData.Instance.userID = string.Empty;
+            KiwiCommon.LoginAction = null;
             EventManager.Broadcast(KiwiCommon.EVENT.LOGIN_FAIL);
         }
     }

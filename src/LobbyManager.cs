@@ -124,7 +124,11 @@ public class LobbyManager : MonoBehaviour {
 
 	void LoadGameResult (bool isSuccess, string json, string description)
 	{
-		// The lobby scene is reloaded so every menu rebuilds from the stored data.
+		// A failed load keeps the profile as it is. Otherwise the lobby scene is reloaded so every
+		// menu rebuilds from the stored data.
+		if( !isSuccess )
+			return;
+
 		UserData.Instance.Save(json, true);
 		
 		KiwiManager.Instance.Go(KiwiManager.SceneName.SceneLobby);
@@ -258,13 +262,14 @@ public class LobbyManager : MonoBehaviour {
 		if( p == null )
 			return;
 
+		OpenPopupList.Remove(p);
 		Defines.backspacePopup = true;
 		p.Open();
 		// Music stays at 0.7 while any popup is listed and returns to 1 when the list empties.
 		UserData.Instance.SetVolumeMusic(0.7f);
 
-		// A non-overlapping popup closes the other non-overlapping, unlocked ones; overlapping and
-		// locked popups stay open.
+		// A non-overlapping popup closes the other non-overlapping, unlocked ones and takes them off
+		// the list; overlapping and locked popups stay open.
 		if( p.isOverlap == false ){
 
 			List<APopup> list = OpenPopupList.FindAll(APopup=>
@@ -274,11 +279,12 @@ public class LobbyManager : MonoBehaviour {
 			if( System.Object.ReferenceEquals(list, null) == false ){
 				for( int i = 0; i < list.Count; i++ ){
 					list[i].Close();
+					OpenPopupList.Remove(list[i]);
 				}
 			}
 		}
 
-		// Opening the same popup again adds it a second time.
+		// A popup opened again moves to the top of the list.
 		OpenPopupList.Add(p);
 	}
 

@@ -100,7 +100,9 @@ public class EquipmentTests : GameTest
         U.boss_stage = U.boss_stage_old = 5;
         Do("click btn_boss", "click btn_battle", "wait 0.5");
         Assert.Equal("100 / 100", Label("bossWeaponUI/lb_hp"));
+        Find<BossUI>().hitCount = 21;
         Pick();
+        Assert.Equal(2, Find<BossUI>().level);
         string hp = Label("bossUI/lb_hp");
         Assert.Contains("[sfx] Sound/BossFail", Do("wait 3"));
         Assert.Equal("0 / 100", Label("bossWeaponUI/lb_hp"));

@@ -47,6 +47,10 @@ public class GameTests : GameTest
         Assert.Equal(8L, (long)U.bestscore);
         Assert.Equal(3, (int)U.bestcombo);
         Assert.Equal(92, (int)U.durability);
+        Do("click btn_play", "wait 1");
+        Top.hitCount = 49;
+        Pick();
+        Assert.Equal(2, Top.level);
         Assert.Empty(Engine.Errors);
     }
 

@@ -91,6 +91,11 @@ public class LobbyTests : GameTest
         Assert.True(Active("popupOption"));
         Do("key escape");
         Assert.False(Active("popupOption"));
+        Do("click btn_shop", "click btn_option", "click btn_option");
+        Assert.True(Active("popupOption"));
+        Assert.False(Active("popupShop"));
+        Do("key escape");
+        Assert.False(Active("popupOption"));
 
         Do("click btn_equipment");
         Assert.True(Active("menuEquipment"));
@@ -157,11 +162,13 @@ public class LobbyTests : GameTest
     {
         SaveState(u => { u.coin = 500; u.power = 120; });
         StartToLobby();
+        Do("click btn_shop");
+        EventManager.Broadcast(KiwiCommon.EVENT.PurchaseItemResult, UserData.Instance.storeBaseList.Find(s => s.ID == 6));
         Do("click btn_option", "click btn_reset");
         Assert.Equal("Reset all game data?", Label("noticePopup/lb_text"));
         Do("click btn_no", "wait 1");
         Assert.Equal(500L, (long)UserData.Instance.coin);
-        Do("click btn_reset", "click btn_yes", "wait 1");
+        Assert.Contains("[ad] banner 2 shown", Do("click btn_reset", "click btn_yes", "wait 1"));
         Assert.Equal(0L, (long)UserData.Instance.coin);
         Assert.Equal(1, (int)UserData.Instance.power);
         Assert.Equal("SceneLobby", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);

@@ -173,6 +173,7 @@ public class ServiceTests : GameTest
 
         GooglePlaySavedGamesManager.Instance.Snapshots.Clear();
         Assert.Contains("[play-games] no save SaveSlot", Download());
+        Assert.True(Active("popupCloudStorage"));
         Assert.Equal(7L, (long)U.coin);
         Assert.Empty(Engine.Errors);
     }
@@ -207,6 +208,7 @@ public class ServiceTests : GameTest
         StartToLobby();
         Assert.Contains("[ad] interstitial", Printed);
         Do("click btn_shop", "click btn_cloudload");
+        Upload();
         string printed = Download(14);
         Assert.Contains("[ad] banner 1 refreshed", printed);
         Assert.Contains("[ad] interstitial", printed);
@@ -214,6 +216,7 @@ public class ServiceTests : GameTest
         {
             Saved(set);
             Do("click btn_shop", "click btn_cloudload");
+            Upload();
             Assert.DoesNotContain("[ad] interstitial", Download(14));
         }
         Assert.Empty(Engine.Errors);
