@@ -34,7 +34,7 @@ public class BossManager : GameBase
         boss_attack_time = 1;
         // The boss row is looked up by the saved stage, so boss_stage must index a row of the boss
         // table.
-        boss_base = CSVData.GetBossData((int)UserData.Instance.boss_stage);
+        boss_base = CSVData.GetBossData(UserData.Instance.boss_stage);
 
         bossUI.Init();
         // DieAction is assigned before SetHPMax, so a boss HP of zero or less fires DieBoss at
@@ -44,8 +44,8 @@ public class BossManager : GameBase
 
         bossWeaponUI.Init();
         bossWeaponUI.DieAction = DieWeapon;
-        // Armour HP is the player's ARMOR power, truncated to int.
-        bossWeaponUI.SetHPMax((int)UserData.Instance.GetPower(Defines.EQUIP_KIND.ARMOR));
+        // Armour HP is the player's ARMOR power.
+        bossWeaponUI.SetHPMax(UserData.Instance.GetPower(Defines.EQUIP_KIND.ARMOR));
 
         EventManager.AddListener<APopup>(EVENT.POPUP_CLOSED, this.ClosedPopup);
     }
@@ -114,14 +114,14 @@ public class BossManager : GameBase
             case ItemSeed.TYPE.GEM:
                 // Damage is applied before the hit is recorded. The speed figure in AddDamage
                 // therefore counts only earlier hits in the last second.
-                bossUI.AddDamage((int)UserData.Instance.power + power_beyond);
+                bossUI.AddDamage(UserData.Instance.power + power_beyond);
                 bossUI.AddHitCount(1);
                 bossUI.TimerColorEffect();
                 break;
             case ItemSeed.TYPE.CRITICAL:
                 // A critical hit deals double damage and counts as two hits.
-                int x5_power = ((int)UserData.Instance.power + power_beyond) * 2;
-                bossUI.AddDamage(x5_power);
+                int critical_power = (UserData.Instance.power + power_beyond) * 2;
+                bossUI.AddDamage(critical_power);
                 bossUI.AddHitCount(2);
                 bossUI.TimerColorEffect();
                 break;
@@ -129,8 +129,8 @@ public class BossManager : GameBase
                 break;
             case ItemSeed.TYPE.POSION:
                 // Heals the armour by the boots value and shows the heal amount.
-                EventManager.Broadcast<int>(HealUI.EVENT.MAKE_HEAL, (int)UserData.Instance.boots);
-                bossWeaponUI.AddHP((int)UserData.Instance.boots);
+                EventManager.Broadcast<int>(HealUI.EVENT.MAKE_HEAL, UserData.Instance.boots);
+                bossWeaponUI.AddHP(UserData.Instance.boots);
                 break;
         }
     }
@@ -162,7 +162,7 @@ public class BossManager : GameBase
         // Durability drops by one per hit and is clamped at zero. The 120 repair timer starts only
         // if no repair is already counting down.
         UserData.Instance.durability -= bossUI.hitCount;
-        if ((int)UserData.Instance.durability <= 0)
+        if (UserData.Instance.durability <= 0)
         {
             UserData.Instance.durability = 0;
             if (UserData.Instance.repairTime <= 0)
@@ -171,7 +171,7 @@ public class BossManager : GameBase
             }
         }
 
-        if (comboUI.comboTop > (int)UserData.Instance.bestcombo)
+        if (comboUI.comboTop > UserData.Instance.bestcombo)
             UserData.Instance.bestcombo = comboUI.comboTop;
 
         if (battle_result == BATTLE_RESULT.WIN)
@@ -188,7 +188,7 @@ public class BossManager : GameBase
 
             // The stage advances up to one past the boss table's last row, where the boss menu
             // shows the ending.
-            if ((int)UserData.Instance.boss_stage <= CSVData.GetListCount(CSVData.KEY.Boss))
+            if (UserData.Instance.boss_stage <= CSVData.GetListCount(CSVData.KEY.Boss))
             {
                 UserData.Instance.boss_stage++;
             }

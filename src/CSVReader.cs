@@ -86,7 +86,7 @@ public class CSVData : MonoBehaviour
     public static RingBase GetRingData (int ID)
     {
         var key = KEY.Ring.ToString();
-        if (!RingList.ContainsKey(key.ToString()))
+        if (!RingList.ContainsKey(key))
         {
         }
 
@@ -116,7 +116,7 @@ public class CSVData : MonoBehaviour
     public static BossBase GetBossData (int ID)
     {
         var key = KEY.Boss.ToString();
-        if (!BossList.ContainsKey(key.ToString()))
+        if (!BossList.ContainsKey(key))
         {
         }
 
@@ -145,7 +145,7 @@ public class CSVData : MonoBehaviour
     public static NeckBase GetNeckData (int ID)
     {
         var key = KEY.Neck.ToString();
-        if (!NeckList.ContainsKey(key.ToString()))
+        if (!NeckList.ContainsKey(key))
         {
             // Unlike the other lookups, this returns null when the Neck table is not loaded, so
             // callers must check for null.
@@ -175,7 +175,7 @@ public class CSVData : MonoBehaviour
     public static ChanceData GetChanceData (int ID)
     {
         var key = KEY.Chance.ToString();
-        if (!ChanceList.ContainsKey(key.ToString()))
+        if (!ChanceList.ContainsKey(key))
         {
         }
 
@@ -202,7 +202,7 @@ public class CSVData : MonoBehaviour
     public static ChanceData GetChanceEquipmentData (int ID)
     {
         var key = KEY.ChanceEquipment.ToString();
-        if (!ChanceEquipmentList.ContainsKey(key.ToString()))
+        if (!ChanceEquipmentList.ContainsKey(key))
         {
         }
 
@@ -227,7 +227,7 @@ public class CSVData : MonoBehaviour
     public static ChanceData GetChanceShieldData (int ID)
     {
         var key = KEY.ChanceShield.ToString();
-        if (!ChanceShieldList.ContainsKey(key.ToString()))
+        if (!ChanceShieldList.ContainsKey(key))
         {
         }
 
@@ -378,47 +378,46 @@ public class SaveData
     }
 
     /// <summary>
-    /// Plain values are wrapped in the anti-cheat types. lastSave, the review, notification, effect
-    /// and vibration flags, playTime, isBGM and isSFX are assigned without the obscured casts.
+    /// Plain values are wrapped in the anti-cheat types where UserData keeps them obscured.
     /// </summary>
     public void CopyTo (UserData data)
     {
-        data.coin = (ObscuredLong)coin;
-        data.coinOld = (ObscuredLong)coinOld;
-        data.totalAttack = (ObscuredLong)totalAttack;
-        data.bestscore = (ObscuredLong)bestscore;
-        data.bestscoreOld = (ObscuredLong)bestscoreOld;
-        data.bestspeed = (ObscuredInt)bestspeed;
-        data.bestcombo = (ObscuredInt)bestcombo;
-        data.bestdps = (ObscuredInt)bestdps;
+        data.coin = coin;
+        data.coinOld = coinOld;
+        data.totalAttack = totalAttack;
+        data.bestscore = bestscore;
+        data.bestscoreOld = bestscoreOld;
+        data.bestspeed = bestspeed;
+        data.bestcombo = bestcombo;
+        data.bestdps = bestdps;
 
-        data.recoveryTime = (ObscuredFloat)recoveryTime;
-        data.repairTime = (ObscuredFloat)repairTime;
+        data.recoveryTime = recoveryTime;
+        data.repairTime = repairTime;
 
-        data.power = (ObscuredInt)power;
+        data.power = power;
 
-        data.durability = (ObscuredInt)durability;
+        data.durability = durability;
 
-        data.durabilityOld = (ObscuredInt)durabilityOld;
+        data.durabilityOld = durabilityOld;
 
-        data.helmet = (ObscuredInt)helmet;
-        data.shield = (ObscuredInt)shield;
-        data.armor = (ObscuredInt)armor;
-        data.boots = (ObscuredInt)boots;
+        data.helmet = helmet;
+        data.shield = shield;
+        data.armor = armor;
+        data.boots = boots;
 
-        data.combo_grade = (ObscuredInt)combo_grade;
+        data.combo_grade = combo_grade;
 
-        data.reward_rate = (ObscuredInt)reward_rate;
-        data.reward_time = (ObscuredFloat)reward_time;
+        data.reward_rate = reward_rate;
+        data.reward_time = reward_time;
 
-        data.boss_stage_old = (ObscuredInt)boss_stage_old;
-        data.boss_stage = (ObscuredInt)boss_stage;
+        data.boss_stage_old = boss_stage_old;
+        data.boss_stage = boss_stage;
 
-        data.clientVersion = (ObscuredFloat)clientVersion;
+        data.clientVersion = clientVersion;
 
-        data.serverTime = (ObscuredDouble)serverTime;
+        data.serverTime = serverTime;
 
-        data.quitTime = (ObscuredDouble)quitTime;
+        data.quitTime = quitTime;
 
         data.lastSave = lastSave;
 
@@ -426,11 +425,11 @@ public class SaveData
         data.isNotification = isNotification;
         data.isEffect = isEffect;
         data.isVibration = isVibration;
-        data.isPurchase = (ObscuredBool)isPurchase;
+        data.isPurchase = isPurchase;
 
-        data.isNoBanner = (ObscuredBool)isNoBanner;
-        data.is10x = (ObscuredBool)is10x;
-        data.isFBLike = (ObscuredBool)isFBLike;
+        data.isNoBanner = isNoBanner;
+        data.is10x = is10x;
+        data.isFBLike = isFBLike;
         data.playTime = playTime;
         data.isBGM = isBGM;
         data.isSFX = isSFX;
@@ -446,40 +445,40 @@ public class SaveData
     /// </summary>
     public void CopyFrom (UserData data)
     {
-        coin = (long)data.coin;
-        coinOld = (long)data.coinOld;
-        totalAttack = (long)data.totalAttack;
-        bestscore = (long)data.bestscore;
-        bestscoreOld = (long)data.bestscoreOld;
-        bestspeed = (int)data.bestspeed;
-        bestcombo = (int)data.bestcombo;
-        bestdps = (int)data.bestdps;
+        coin = data.coin;
+        coinOld = data.coinOld;
+        totalAttack = data.totalAttack;
+        bestscore = data.bestscore;
+        bestscoreOld = data.bestscoreOld;
+        bestspeed = data.bestspeed;
+        bestcombo = data.bestcombo;
+        bestdps = data.bestdps;
 
-        recoveryTime = (float)data.recoveryTime;
-        repairTime = (float)data.repairTime;
+        recoveryTime = data.recoveryTime;
+        repairTime = data.repairTime;
 
-        power = (int)data.power;
-        durability = (int)data.durability;
-        durabilityOld = (int)data.durabilityOld;
+        power = data.power;
+        durability = data.durability;
+        durabilityOld = data.durabilityOld;
 
-        helmet = (int)data.helmet;
-        shield = (int)data.shield;
-        armor = (int)data.armor;
-        boots = (int)data.boots;
+        helmet = data.helmet;
+        shield = data.shield;
+        armor = data.armor;
+        boots = data.boots;
 
-        combo_grade = (int)data.combo_grade;
+        combo_grade = data.combo_grade;
 
-        reward_rate = (int)data.reward_rate;
-        reward_time = (float)data.reward_time;
+        reward_rate = data.reward_rate;
+        reward_time = data.reward_time;
 
-        boss_stage_old = (int)data.boss_stage_old;
-        boss_stage = (int)data.boss_stage;
+        boss_stage_old = data.boss_stage_old;
+        boss_stage = data.boss_stage;
 
-        clientVersion = (float)data.clientVersion;
+        clientVersion = data.clientVersion;
 
-        serverTime = (double)data.serverTime;
+        serverTime = data.serverTime;
 
-        quitTime = (double)data.quitTime;
+        quitTime = data.quitTime;
 
         lastSave = data.lastSave;
 
@@ -487,11 +486,11 @@ public class SaveData
         isNotification = data.isNotification;
         isEffect = data.isEffect;
         isVibration = data.isVibration;
-        isPurchase = (bool)data.isPurchase;
+        isPurchase = data.isPurchase;
 
-        isNoBanner = (bool)data.isNoBanner;
-        is10x = (bool)data.is10x;
-        isFBLike = (bool)data.isFBLike;
+        isNoBanner = data.isNoBanner;
+        is10x = data.is10x;
+        isFBLike = data.isFBLike;
         playTime = data.playTime;
         isBGM = data.isBGM;
         isSFX = data.isSFX;

@@ -19,7 +19,7 @@ public class GameManager : GameBase
         base.Start();
         Defines.PlayMusic("GAME");
         // Multiplier for the coin payout in SaveGame.
-        gem_rate = (int)UserData.Instance.reward_rate;
+        gem_rate = UserData.Instance.reward_rate;
         if (topUI != null)
         {
             topUI.TimeOut = TimeOut;
@@ -147,12 +147,12 @@ public class GameManager : GameBase
         }
         UserData.Instance.totalAttack = UserData.Instance.totalAttack + topUI.hitCount;
         UserData.Instance.durability = UserData.Instance.durability - topUI.hitCount;
-        // Payout is score plus ring power percent of score, times gem_rate. Ring power is cut to a
-        // whole number first. Score 1000, ring 20 and rate 2 give (1000 + 200) * 2 = 2400.
+        // Payout is score plus ring power percent of score, times gem_rate. Score 1000, ring 20
+        // and rate 2 give (1000 + 200) * 2 = 2400.
         long get_gem = topUI.score;
-        float ringPower = (int)UserData.Instance.GetRingPower();
-        float percent = (float)ringPower / 100f;
-        double add_power = (float)percent * topUI.score;
+        float ringPower = UserData.Instance.GetRingPower();
+        float percent = ringPower / 100f;
+        double add_power = percent * topUI.score;
         get_gem += (long)add_power;
         get_gem = get_gem * gem_rate;
 
@@ -168,15 +168,15 @@ public class GameManager : GameBase
         }
         // Durability drops by one per hit. At zero or below it is clamped to 0, and a 120 repair
         // timer starts unless one is already running.
-        if ((int)UserData.Instance.durability <= 0)
+        if (UserData.Instance.durability <= 0)
         {
             UserData.Instance.durability = 0;
-            if ((float)UserData.Instance.repairTime <= 0)
+            if (UserData.Instance.repairTime <= 0)
             {
                 UserData.Instance.repairTime = 120f;
             }
         }
-        if (comboUI.comboTop > (int)UserData.Instance.bestcombo)
+        if (comboUI.comboTop > UserData.Instance.bestcombo)
         {
             UserData.Instance.bestcombo = comboUI.comboTop;
         }

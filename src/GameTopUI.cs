@@ -45,11 +45,11 @@ public class GameTopUI : MonoBehaviour
         AddTime(-GetTimerSpeed());
 
         // speed is hits in the last second times power. bestdps stores the hit count itself.
-        int speed = GetTimeSecondCount() * (int)UserData.Instance.power;
+        int speed = GetTimeSecondCount() * UserData.Instance.power;
         SetSpeed(speed);
 
         int count = GetTimeSecondCount();
-        if ((int)UserData.Instance.bestdps < count)
+        if (UserData.Instance.bestdps < count)
         {
             UserData.Instance.bestdps = GetTimeSecondCount();
         }

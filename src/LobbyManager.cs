@@ -137,7 +137,7 @@ public class LobbyManager : MonoBehaviour {
 	void SaveGameResult (bool isSuccess, string description)
 	{
 		if(isSuccess){
-			UserData.Instance.lastSave = (string)description;	
+			UserData.Instance.lastSave = description;	
 			UserData.Instance.Save(true);
 			Defines.Popup(NoticePopup.TYPE.Confirm, Defines.CSVFormat(Defines.CSV.Base_CloudSave_Complete));
 		}else{						

@@ -39,7 +39,7 @@ public class PopupGradeUp : APopup {
 		int grade = UserData.Instance.GetGrade();
 		// For example, grade 7 gives the sprite "ico_grade_7".
 		icon_grade.spriteName = string.Format("ico_grade_{0}", grade);
-		lb_combo.text = Defines.ReplacePrice((int)UserData.Instance.bestcombo);
+		lb_combo.text = Defines.ReplacePrice(UserData.Instance.bestcombo);
 		
 		string gradeText = string.Empty;
 		// Grades 1–5 are Bronze with count 6 - grade, so grade 1 shows Bronze5. Grades 6–10 are

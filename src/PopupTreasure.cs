@@ -46,7 +46,7 @@ public class PopupTreasure : APopup {
 
 	void UpdateUI()
 	{
-		lb_coin.text = Defines.ReplacePrice((long)UserData.Instance.coin);
+		lb_coin.text = Defines.ReplacePrice(UserData.Instance.coin);
 
 		lb_ring_title.text = Defines.GetLocalization(Defines.CSV.Game_Treasure_Ring);
 		lb_ring_count.text = string.Format("{0} / {1}", OwnedRings(), CSVData.GetListCount(CSVData.KEY.Ring));

@@ -33,20 +33,20 @@ public class PopupUpgradeEquipment : APopup {
 		UserData.Instance.LoadEquipment(kind, tex_equipment, lb_level);
 		lb_price.text = Defines.ReplacePrice(level * 10);
 		lb_chance.text = string.Format("{0}%", GetChance(kind, level));
-		lb_coin.text = Defines.ReplacePrice((long)UserData.Instance.coin);
+		lb_coin.text = Defines.ReplacePrice(UserData.Instance.coin);
 	}
 
 	int GetLevel(Defines.EQUIP_KIND kind)
 	{
 		switch (kind)
 		{
-		case Defines.EQUIP_KIND.HELMET: return (int)UserData.Instance.helmet;
-		case Defines.EQUIP_KIND.SHIELD: return (int)UserData.Instance.shield;
-		case Defines.EQUIP_KIND.ARMOR: return (int)UserData.Instance.armor;
-		case Defines.EQUIP_KIND.BOOTS: return (int)UserData.Instance.boots;
+		case Defines.EQUIP_KIND.HELMET: return UserData.Instance.helmet;
+		case Defines.EQUIP_KIND.SHIELD: return UserData.Instance.shield;
+		case Defines.EQUIP_KIND.ARMOR: return UserData.Instance.armor;
+		case Defines.EQUIP_KIND.BOOTS: return UserData.Instance.boots;
 		}
 		// The weapon level is power itself.
-		return (int)UserData.Instance.power;
+		return UserData.Instance.power;
 	}
 
 	void SetLevel(Defines.EQUIP_KIND kind, int level)

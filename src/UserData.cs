@@ -240,11 +240,11 @@ public class UserData
 	{
 		switch (kind)
 		{
-		case Defines.EQUIP_KIND.WEAPON: return (int)power + power_beyond;
-		case Defines.EQUIP_KIND.HELMET: return (int)helmet;
-		case Defines.EQUIP_KIND.SHIELD: return (int)shield * 100;
-		case Defines.EQUIP_KIND.ARMOR: return (int)armor * 100;
-		case Defines.EQUIP_KIND.BOOTS: return (int)boots;
+		case Defines.EQUIP_KIND.WEAPON: return power + power_beyond;
+		case Defines.EQUIP_KIND.HELMET: return helmet;
+		case Defines.EQUIP_KIND.SHIELD: return shield * 100;
+		case Defines.EQUIP_KIND.ARMOR: return armor * 100;
+		case Defines.EQUIP_KIND.BOOTS: return boots;
 		}
 		return 0;
 	}
@@ -289,7 +289,7 @@ public class UserData
 	/// </summary>
 	public int GetGrade()
 	{
-		return Mathf.Min(1 + (int)bestcombo / 50, 15);
+		return Mathf.Min(1 + bestcombo / 50, 15);
 	}
 
 	/// <summary>
@@ -302,11 +302,11 @@ public class UserData
 
 		switch (kind)
 		{
-		case Defines.EQUIP_KIND.HELMET: path = "Image/Helmets/hm__"; level = (int)helmet; break;
-		case Defines.EQUIP_KIND.SHIELD: path = "Image/Shields/sh_"; level = (int)shield; break;
-		case Defines.EQUIP_KIND.ARMOR: path = "Image/Armors/ar__"; level = (int)armor; break;
-		case Defines.EQUIP_KIND.WEAPON: path = "Image/Weapons/w_"; level = (int)power; break;
-		case Defines.EQUIP_KIND.BOOTS: path = "Image/Boots/bt__"; level = (int)boots; break;
+		case Defines.EQUIP_KIND.HELMET: path = "Image/Helmets/hm__"; level = helmet; break;
+		case Defines.EQUIP_KIND.SHIELD: path = "Image/Shields/sh_"; level = shield; break;
+		case Defines.EQUIP_KIND.ARMOR: path = "Image/Armors/ar__"; level = armor; break;
+		case Defines.EQUIP_KIND.WEAPON: path = "Image/Weapons/w_"; level = power; break;
+		case Defines.EQUIP_KIND.BOOTS: path = "Image/Boots/bt__"; level = boots; break;
 		}
 
 		if (tex != null)

@@ -46,12 +46,12 @@ public class WeaponInfo : MonoBehaviour
 
     void UpdateBestScore()
     {
-        scoreN.holdvalue = (long)UserData.Instance.bestscoreOld;
-        scoreN.value = (long)UserData.Instance.bestscore;
+        scoreN.holdvalue = UserData.Instance.bestscoreOld;
+        scoreN.value = UserData.Instance.bestscore;
 
         // Only a changed best score gets the sound, punch effect and review prompt, so returning
         // to the lobby with no new record stays quiet.
-        if((long)UserData.Instance.bestscoreOld != (long)UserData.Instance.bestscore)
+        if(UserData.Instance.bestscoreOld != UserData.Instance.bestscore)
         {
             Defines.PlaySFX("BestScore");
 
@@ -60,7 +60,7 @@ public class WeaponInfo : MonoBehaviour
 
             // isReview is set before the popup, so the review prompt appears at most once even if
             // the player declines.
-            if((long)UserData.Instance.bestscore >= 1000 && UserData.Instance.isReview == false)
+            if(UserData.Instance.bestscore >= 1000 && UserData.Instance.isReview == false)
             {
                 UserData.Instance.isReview = true;
                 Defines.Popup(NoticePopup.TYPE.YesOrNo, Defines.CSVFormat(Defines.CSV.Game_ReviewPopup)).YesFunction = GoReview;
