@@ -80,8 +80,7 @@ public class BossUI : MonoBehaviour
         else if (hp > hpMax)
             hp = hpMax;
 
-        float value2 = (float)hp / (float)hpMax;
-        slider_hp.value = value2;
+        slider_hp.value = (float)hp / (float)hpMax;
 
         lb_hp.text = string.Format("{0} / {1}", hp, hpMax);
 
@@ -165,12 +164,12 @@ public class BossUI : MonoBehaviour
     /// </summary>
     int GetTimeSecondCount()
     {
-        int time = 0;
+        int count = 0;
         List<float> remove = new List<float>();
         for (int i = 0; i < timeHistory.Count; ++i)
         {
             if ((Time.time - timeHistory[i]) < 1.0f)
-                ++time;
+                ++count;
             else
                 remove.Add(timeHistory[i]);
         }
@@ -178,6 +177,6 @@ public class BossUI : MonoBehaviour
         for (int i = 0; i < remove.Count; ++i)
             timeHistory.Remove(remove[i]);
 
-        return time;
+        return count;
     }
 }

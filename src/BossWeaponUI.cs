@@ -28,10 +28,9 @@ public class BossWeaponUI : MonoBehaviour
         else if (hp > hpMax)
             hp = hpMax;
 
-        float value2 = (float)hp / (float)hpMax;
         // While a slide is running, Update owns the bar. Only the label changes here.
         if (slide_progress == 1.0f)
-            slider_hp.value = value2;
+            slider_hp.value = (float)hp / (float)hpMax;
 
         lb_hp.text = string.Format("{0} / {1}", hp, hpMax);
 

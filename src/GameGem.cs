@@ -13,15 +13,15 @@ public class GameGem : MonoBehaviour
     /// </summary>
     public void Play()
     {
-        Vector3 size = gameObject.transform.localPosition;
-        size.x += Random.Range(-100.0f, 100.0f);
-        size.y += 100;
+        Vector3 target = gameObject.transform.localPosition;
+        target.x += Random.Range(-100.0f, 100.0f);
+        target.y += 100;
         float ey = -200;
 
         Sequence sq = DOTween.Sequence();
 
-        Tweener t1 = transform.DOLocalMoveX(size.x, 0.5f).SetEase(Ease.InSine);
-        Tweener t2 = transform.DOLocalMoveY(size.y, 0.3f).SetEase(Ease.OutSine);
+        Tweener t1 = transform.DOLocalMoveX(target.x, 0.5f).SetEase(Ease.InSine);
+        Tweener t2 = transform.DOLocalMoveY(target.y, 0.3f).SetEase(Ease.OutSine);
         Tweener t3 = transform.DOLocalMoveY(ey, 0.3f).SetEase(Ease.InSine);
 
         sq.Append(t2);

@@ -118,7 +118,7 @@ public class GameItemManagerBase : MonoBehaviour
     {
         for (int i=0; i < list1.Count; ++i)
         {
-            GameItem item1 = list1[i].GetComponent<GameItem>();
+            GameItem item1 = list1[i];
             item1.SetDepth(10 - i);
 
             if (i == 0)
@@ -133,9 +133,7 @@ public class GameItemManagerBase : MonoBehaviour
                 list1[i].transform.localScale = VectorUtil.scale2D(1);
             }
 
-            list2[i].GetComponent<GameItem>().SetDepth(10 - i);
-
-            GameItem item2 = list2[i].GetComponent<GameItem>();
+            GameItem item2 = list2[i];
             item2.SetDepth(10 - i);
 
             if (i == 0)
@@ -328,7 +326,7 @@ public class GameItemManagerBase : MonoBehaviour
     /// </summary>
     protected ItemSeed.TYPE NormalOrCritical()
     {
-        int chance = (int)UserData.Instance.helmet;
+        int chance = UserData.Instance.helmet;
 
         if (UnityEngine.Random.Range(0, 100) < chance)
             return ItemSeed.TYPE.CRITICAL;

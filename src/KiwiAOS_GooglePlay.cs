@@ -271,7 +271,7 @@ public class KiwiAOS_GooglePlay : MonoBehaviour
 		yield return new WaitForEndOfFrame ();
 
 
-        Texture2D Screenshot = Resources.Load("Image/1024x500") as Texture2D;;
+        Texture2D Screenshot = Resources.Load("Image/1024x500") as Texture2D;
 
 
         // The timestamp serves as the snapshot description and is also passed on in the save
